@@ -1,0 +1,152 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WindowsFormsApplication1
+{
+    /// <summary>
+    /// Программа, запущенная один раз так же, как её запускает пользователь; тесты водят её через её же элементы
+    /// </summary>
+    static class App
+    {
+        public static readonly string StartConfig;
+
+        static App()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "screenshot-tests-" + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icon.ico"), Path.Combine(folder, "icon.ico"));
+            Environment.CurrentDirectory = folder;
+            Thread main = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+            main.SetApartmentState(ApartmentState.STA);
+            main.IsBackground = true;
+            main.Start();
+            WaitFor(() => Program.mainForm != null && Program.mainForm.IsHandleCreated && Run(() => Program.mainForm.Visible));
+            StartConfig = File.ReadAllText("config.xml");
+        }
+
+        public static T Run<T>(Func<T> f)
+        {
+            return (T)Program.mainForm.Invoke(f);
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(condition());
+        }
+
+        public static void XDoTool(string args)
+        {
+            Process.Start("xdotool", args).WaitForExit();
+        }
+
+        public static void WaitForCaptureAndDo(string xdotool)
+        {
+            WaitFor(() => Run(() => Program.selectionArea.Visible));
+            Thread.Sleep(300);
+            XDoTool(xdotool);
+            WaitFor(() => Run(() => Program.mainForm.Visible && !Program.selectionArea.Visible));
+        }
+
+        /// <summary>
+        /// Кнопка Capture и выделение прямоугольника мышью; возвращает снимок
+        /// </summary>
+        public static Bitmap Capture(Rectangle r)
+        {
+            Run(() => { Program.mainForm.GetCaptureButton().PerformClick(); return 0; });
+            WaitForCaptureAndDo(string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {3} mousemove {4} {5} mouseup 1",
+                r.Left, r.Top, r.Left + r.Width / 2, r.Top + r.Height / 2, r.Right, r.Bottom));
+            return Program.mainForm.capture;
+        }
+
+        public static void Apply(int one, int two, char key, bool upload, bool resize)
+        {
+            Run(() =>
+            {
+                MainForm f = Program.mainForm;
+                f.GetTabControl().SelectedIndex = 1;
+                f.hotkeyBoxOne.SelectedIndex = one;
+                f.hotkeyBoxTwo.SelectedIndex = two;
+                f.hotkeyBoxThree.SelectedItem = key;
+                f.uploadAfterCapture.Checked = upload;
+                f.autoResize.Checked = resize;
+                f.buttonApply.PerformClick();
+                f.GetTabControl().SelectedIndex = 0;
+                return 0;
+            });
+        }
+    }
+
+    public class ProgramTests
+    {
+        [Fact]
+        public void StartShowsTheMainWindowAndWritesTheDefaultConfig()
+        {
+            Assert.True(App.Run(() => Program.mainForm.Visible && Program.mainForm.GetTrayIcon().Icon != null));
+            Assert.Equal(new[] { "False", "False", "None", "None", "A" }, XElement.Parse(App.StartConfig).Elements().Select(e => e.Value));
+        }
+
+        [Fact]
+        public void CaptureTakesTheDraggedRectangleOfTheScreen()
+        {
+            App.Apply(0, 0, 'A', false, false);
+            Form marker = App.Run(() =>
+            {
+                Form f = new Form { BackColor = Color.Red, FormBorderStyle = FormBorderStyle.None, StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(600, 300, 200, 200) };
+                f.Show();
+                return f;
+            });
+            try
+            {
+                Thread.Sleep(500);
+                Bitmap capture = App.Capture(new Rectangle(650, 350, 100, 50));
+                Assert.Equal(new Size(100, 50), capture.Size);
+                Assert.Equal(Color.Red.ToArgb(), capture.GetPixel(0, 0).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), capture.GetPixel(99, 49).ToArgb());
+                Assert.Equal(Program.BitmapTypeSize(capture), App.Run(() => Program.mainForm.GetTextField().Text));
+            }
+            finally
+            {
+                App.Run(() => { marker.Close(); return 0; });
+            }
+        }
+
+        [Fact]
+        public void HotkeyStartsACaptureAndEscapeOrAClickWithoutDragCancelsIt()
+        {
+            App.Apply(0, 0, 'A', false, false);
+            Bitmap before = App.Capture(new Rectangle(10, 10, 30, 30));
+            App.XDoTool("key a");
+            App.WaitForCaptureAndDo("key Escape");
+            App.XDoTool("key a");
+            App.WaitForCaptureAndDo("mousemove 100 100 click 1");
+            Assert.Same(before, Program.mainForm.capture);
+        }
+
+        [Fact]
+        public void SettingsUploadAfterCaptureAndFitTheCapture()
+        {
+            App.Apply(0, 0, 'A', true, true);
+            App.Capture(new Rectangle(10, 10, 30, 30));
+            App.WaitFor(() => App.Run(() => Program.mainForm.GetLinkField().Visible));
+            PictureBox preview = (PictureBox)typeof(MainForm).GetField("preview", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Program.mainForm);
+            Assert.Equal(PictureBoxSizeMode.Zoom, App.Run(() => preview.SizeMode));
+        }
+    }
+}
