@@ -1,3 +1,6 @@
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace WindowsFormsApplication1
 {
     partial class MainForm
@@ -16,42 +19,30 @@ namespace WindowsFormsApplication1
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.trayIcon = new System.Windows.Forms.NotifyIcon(this.components);
-            this.saveDialog = new System.Windows.Forms.SaveFileDialog();
-            this.tabControl = new System.Windows.Forms.TabControl();
-            this.tabCapture = new System.Windows.Forms.TabPage();
-            this.tabSettings = new System.Windows.Forms.TabPage();
-            this.captureButton = new System.Windows.Forms.Button();
-            this.uploadButton = new System.Windows.Forms.Button();
-            this.saveButton = new System.Windows.Forms.Button();
-            this.textField = new System.Windows.Forms.Label();
-            this.linkField = new System.Windows.Forms.LinkLabel();
-            this.preview = new System.Windows.Forms.PictureBox();
-            this.hotkeyLabel = new System.Windows.Forms.Label();
-            this.hotkeyBoxOne = new System.Windows.Forms.ComboBox();
-            this.hotkeyBoxTwo = new System.Windows.Forms.ComboBox();
-            this.hotkeyBoxThree = new System.Windows.Forms.ComboBox();
-            this.uploadAfterCapture = new System.Windows.Forms.CheckBox();
-            this.autoResize = new System.Windows.Forms.CheckBox();
-            this.buttonApply = new System.Windows.Forms.Button();
-            // 
-            // trayIcon
-            // 
+            this.trayIcon = new NotifyIcon(this.components);
+            this.saveDialog = new SaveFileDialog();
+            this.tabControl = new TabControl();
+            this.tabCapture = new TabPage();
+            this.tabSettings = new TabPage();
+            this.captureButton = new Button();
+            this.uploadButton = new Button();
+            this.saveButton = new Button();
+            this.textField = new Label();
+            this.linkField = new LinkLabel();
+            this.preview = new PictureBox();
+            this.hotkeyLabel = new Label();
+            this.hotkeyBoxOne = new ComboBox();
+            this.hotkeyBoxTwo = new ComboBox();
+            this.hotkeyBoxThree = new ComboBox();
+            this.uploadAfterCapture = new CheckBox();
+            this.autoResize = new CheckBox();
+            this.buttonApply = new Button();
             this.trayIcon.Text = "Screenshot";
             this.trayIcon.Visible = true;
-            // 
-            // saveDialog
-            // 
             this.saveDialog.Filter = "PNG|*.png|JPEG|*.jpg";
-            // 
-            // tabControl
-            // 
             this.tabControl.Controls.Add(this.tabCapture);
             this.tabControl.Controls.Add(this.tabSettings);
-            this.tabControl.Dock = System.Windows.Forms.DockStyle.Fill;
-            // 
-            // tabCapture
-            // 
+            this.tabControl.Dock = DockStyle.Fill;
             this.tabCapture.Controls.Add(this.captureButton);
             this.tabCapture.Controls.Add(this.uploadButton);
             this.tabCapture.Controls.Add(this.saveButton);
@@ -59,9 +50,6 @@ namespace WindowsFormsApplication1
             this.tabCapture.Controls.Add(this.linkField);
             this.tabCapture.Controls.Add(this.preview);
             this.tabCapture.Text = "Capture";
-            // 
-            // tabSettings
-            // 
             this.tabSettings.Controls.Add(this.hotkeyLabel);
             this.tabSettings.Controls.Add(this.hotkeyBoxOne);
             this.tabSettings.Controls.Add(this.hotkeyBoxTwo);
@@ -70,104 +58,61 @@ namespace WindowsFormsApplication1
             this.tabSettings.Controls.Add(this.autoResize);
             this.tabSettings.Controls.Add(this.buttonApply);
             this.tabSettings.Text = "Settings";
-            // 
-            // captureButton
-            // 
-            this.captureButton.Location = new System.Drawing.Point(8, 8);
+            this.captureButton.Location = new Point(8, 8);
             this.captureButton.Text = "Capture";
-            // 
-            // uploadButton
-            // 
-            this.uploadButton.Location = new System.Drawing.Point(88, 8);
+            this.uploadButton.Location = new Point(88, 8);
             this.uploadButton.Text = "Upload";
-            // 
-            // saveButton
-            // 
-            this.saveButton.Location = new System.Drawing.Point(168, 8);
+            this.saveButton.Location = new Point(168, 8);
             this.saveButton.Text = "Save";
-            // 
-            // textField
-            // 
             this.textField.AutoSize = true;
-            this.textField.Location = new System.Drawing.Point(256, 13);
-            // 
-            // linkField
-            // 
+            this.textField.Location = new Point(256, 13);
             this.linkField.AutoSize = true;
-            this.linkField.Location = new System.Drawing.Point(256, 13);
-            // 
-            // preview
-            // 
-            this.preview.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom
-                | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            this.preview.Location = new System.Drawing.Point(8, 40);
-            this.preview.Size = new System.Drawing.Size(536, 284);
-            // 
-            // hotkeyLabel
-            // 
+            this.linkField.Location = new Point(256, 13);
+            this.preview.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.preview.Location = new Point(8, 40);
+            this.preview.Size = new Size(536, 284);
             this.hotkeyLabel.AutoSize = true;
-            this.hotkeyLabel.Location = new System.Drawing.Point(8, 12);
+            this.hotkeyLabel.Location = new Point(8, 12);
             this.hotkeyLabel.Text = "Hotkey";
-            // 
-            // hotkeyBoxOne
-            // 
-            this.hotkeyBoxOne.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.hotkeyBoxOne.Location = new System.Drawing.Point(64, 8);
+            this.hotkeyBoxOne.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.hotkeyBoxOne.Location = new Point(64, 8);
             this.hotkeyBoxOne.Width = 80;
-            // 
-            // hotkeyBoxTwo
-            // 
-            this.hotkeyBoxTwo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.hotkeyBoxTwo.Location = new System.Drawing.Point(152, 8);
+            this.hotkeyBoxTwo.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.hotkeyBoxTwo.Location = new Point(152, 8);
             this.hotkeyBoxTwo.Width = 80;
-            // 
-            // hotkeyBoxThree
-            // 
-            this.hotkeyBoxThree.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.hotkeyBoxThree.Location = new System.Drawing.Point(240, 8);
+            this.hotkeyBoxThree.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.hotkeyBoxThree.Location = new Point(240, 8);
             this.hotkeyBoxThree.Width = 48;
-            // 
-            // uploadAfterCapture
-            // 
             this.uploadAfterCapture.AutoSize = true;
-            this.uploadAfterCapture.Location = new System.Drawing.Point(8, 40);
+            this.uploadAfterCapture.Location = new Point(8, 40);
             this.uploadAfterCapture.Text = "Upload after capture";
-            // 
-            // autoResize
-            // 
             this.autoResize.AutoSize = true;
-            this.autoResize.Location = new System.Drawing.Point(8, 64);
+            this.autoResize.Location = new Point(8, 64);
             this.autoResize.Text = "Fit the capture to the window";
-            // 
-            // buttonApply
-            // 
-            this.buttonApply.Location = new System.Drawing.Point(8, 92);
+            this.buttonApply.Location = new Point(8, 92);
             this.buttonApply.Text = "Apply";
-            // 
-            // MainForm
-            // 
-            this.ClientSize = new System.Drawing.Size(560, 360);
+            this.ClientSize = new Size(560, 360);
             this.Controls.Add(this.tabControl);
             this.Text = "Screenshot";
         }
 
-        private System.Windows.Forms.NotifyIcon trayIcon;
-        private System.Windows.Forms.SaveFileDialog saveDialog;
-        private System.Windows.Forms.TabControl tabControl;
-        private System.Windows.Forms.TabPage tabCapture;
-        private System.Windows.Forms.TabPage tabSettings;
-        private System.Windows.Forms.Button captureButton;
-        private System.Windows.Forms.Button uploadButton;
-        private System.Windows.Forms.Button saveButton;
-        private System.Windows.Forms.Label textField;
-        private System.Windows.Forms.LinkLabel linkField;
-        private System.Windows.Forms.PictureBox preview;
-        private System.Windows.Forms.Label hotkeyLabel;
-        public System.Windows.Forms.ComboBox hotkeyBoxOne;
-        public System.Windows.Forms.ComboBox hotkeyBoxTwo;
-        public System.Windows.Forms.ComboBox hotkeyBoxThree;
-        public System.Windows.Forms.CheckBox uploadAfterCapture;
-        public System.Windows.Forms.CheckBox autoResize;
-        public System.Windows.Forms.Button buttonApply;
+        private NotifyIcon trayIcon;
+        private SaveFileDialog saveDialog;
+        private TabControl tabControl;
+        private TabPage tabCapture;
+        private TabPage tabSettings;
+        private Button captureButton;
+        private Button uploadButton;
+        private Button saveButton;
+        private Label textField;
+        private LinkLabel linkField;
+        private PictureBox preview;
+        private Label hotkeyLabel;
+        public ComboBox hotkeyBoxOne;
+        public ComboBox hotkeyBoxTwo;
+        public ComboBox hotkeyBoxThree;
+        public CheckBox uploadAfterCapture;
+        public CheckBox autoResize;
+        public Button buttonApply;
     }
 }
