@@ -18,6 +18,16 @@ namespace WindowsFormsApplication1
             Cursor = Cursors.Cross;
         }
 
+        // Focus() формы под Mono не даёт ей клавиатуру: Escape должен сюда доходить
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible)
+            {
+                BeginInvoke(new Action(Activate));
+            }
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             start = e.Location;
