@@ -179,7 +179,7 @@ namespace WindowsFormsApplication1
 
             ModKeys mk1 = (ModKeys)Enum.Parse(typeof(ModKeys), config.Element("hotkeyOne").Value, true);
             ModKeys mk2 = (ModKeys)Enum.Parse(typeof(ModKeys), config.Element("hotkeyTwo").Value, true);
-            Keys k = (Keys)Enum.Parse(typeof(Keys), config.Element("hotkeyThree").Value, true);
+            Keys k = (Keys)config.Element("hotkeyThree").Value[0];
 
             ModKeys mk = ModKeys.None;
 
@@ -245,7 +245,7 @@ namespace WindowsFormsApplication1
             
             config.SetElementValue("hotkeyOne", Enum.GetName(typeof(ModKeys), mk1));
             config.SetElementValue("hotkeyTwo", Enum.GetName(typeof(ModKeys), mk2));
-            config.SetElementValue("hotkeyThree", Enum.GetName(typeof(Keys), k));
+            config.SetElementValue("hotkeyThree", (char)k);
 
             config.Save("config.xml");
 
