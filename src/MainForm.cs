@@ -97,7 +97,10 @@ namespace WindowsFormsApplication1
 
         public void EvDoubleClick(object sender, EventArgs e)
         {
+            // под Mono Show свёрнутого окна сразу вызывает SizeChanged, и EvResize снова скрыл бы его
+            SizeChanged -= EvResize;
             Show();
+            SizeChanged += EvResize;
             WindowState = FormWindowState.Normal;
             Activate();
         }
