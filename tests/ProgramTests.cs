@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -42,6 +41,11 @@ namespace WindowsFormsApplication1
             return (T)Program.mainForm.Invoke(f);
         }
 
+        public static void Run(Action a)
+        {
+            Program.mainForm.Invoke(a);
+        }
+
         public static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
@@ -69,10 +73,14 @@ namespace WindowsFormsApplication1
         /// </summary>
         public static Bitmap Capture(Rectangle r)
         {
-            Run(() => { Program.mainForm.GetCaptureButton().PerformClick(); return 0; });
-            WaitForCaptureAndDo(string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {3} mousemove {4} {5} mouseup 1",
-                r.Left, r.Top, r.Left + r.Width / 2, r.Top + r.Height / 2, r.Right, r.Bottom));
+            Run(() => Program.mainForm.GetCaptureButton().PerformClick());
+            WaitForCaptureAndDo(string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {3} mouseup 1", r.Left, r.Top, r.Right, r.Bottom));
             return Program.mainForm.capture;
+        }
+
+        public static string Hotkey()
+        {
+            return Run(() => Program.mainForm.hotkeyBoxOne.Text + " " + Program.mainForm.hotkeyBoxTwo.Text + " " + Program.mainForm.hotkeyBoxThree.Text);
         }
 
         public static void Apply(int one, int two, char key, bool upload, bool resize)
@@ -88,7 +96,6 @@ namespace WindowsFormsApplication1
                 f.autoResize.Checked = resize;
                 f.buttonApply.PerformClick();
                 f.GetTabControl().SelectedIndex = 0;
-                return 0;
             });
         }
     }
@@ -123,7 +130,7 @@ namespace WindowsFormsApplication1
             }
             finally
             {
-                App.Run(() => { marker.Close(); return 0; });
+                App.Run(() => marker.Close());
             }
         }
 
@@ -131,7 +138,7 @@ namespace WindowsFormsApplication1
         public void HotkeyStartsACaptureAndEscapeOrAClickWithoutDragCancelsIt()
         {
             App.Apply(0, 0, 'A', false, false);
-            Bitmap before = App.Capture(new Rectangle(10, 10, 30, 30));
+            Bitmap before = Program.mainForm.capture;
             App.XDoTool("key a");
             App.WaitForCaptureAndDo("key Escape");
             App.XDoTool("key a");
@@ -147,6 +154,108 @@ namespace WindowsFormsApplication1
             App.WaitFor(() => App.Run(() => Program.mainForm.GetLinkField().Visible));
             PictureBox preview = (PictureBox)typeof(MainForm).GetField("preview", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Program.mainForm);
             Assert.Equal(PictureBoxSizeMode.Zoom, App.Run(() => preview.SizeMode));
+        }
+
+        [Fact]
+        public void UploadShowsTheLinkAndCopiesItAndTheServerHoldsTheImage()
+        {
+            App.Apply(0, 0, 'A', false, false);
+            Bitmap capture = App.Capture(new Rectangle(10, 10, 30, 30));
+            App.Run(() => Program.mainForm.GetUploadButton().PerformClick());
+            App.WaitFor(() => App.Run(() => Program.mainForm.GetLinkField().Visible));
+            string link = App.Run(() => Program.mainForm.GetLinkField().Text);
+            Assert.Matches(@"^http://screenshots\.example/s/\d+\.png$", link);
+            Assert.Equal(link, App.Run(() => Clipboard.GetText()));
+            MemoryStream sent = new MemoryStream();
+            capture.Save(sent, ImageFormat.Png);
+            Assert.Equal(sent.ToArray(), new WebClient().DownloadData(link));
+        }
+
+        [Fact]
+        public void UploadErrorShowsErrorAndGivesTheButtonsBackWhenTheMessageIsClosed()
+        {
+            App.Apply(0, 0, 'A', false, false);
+            App.Capture(new Rectangle(10, 10, 30, 30));
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
+            try
+            {
+                App.Run(() => Program.mainForm.GetUploadButton().PerformClick());
+                App.WaitFor(() => App.Run(() => Program.mainForm.GetTextField().Text) == "Error");
+                Assert.False(App.Run(() => Program.mainForm.GetUploadButton().Enabled));
+                App.XDoTool("search --sync --name ^Error$ windowfocus --sync key Return");
+                App.WaitFor(() => App.Run(() => Program.mainForm.GetUploadButton().Enabled && Program.mainForm.GetCaptureButton().Enabled));
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+            }
+        }
+
+        [Fact]
+        public void SaveWritesTheCaptureInTheChosenFormat()
+        {
+            App.Apply(0, 0, 'A', false, false);
+            Bitmap capture = App.Capture(new Rectangle(10, 10, 30, 20));
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            foreach (ImageFormat format in new[] { ImageFormat.Png, ImageFormat.Jpeg })
+            {
+                string file = Path.Combine(folder, format == ImageFormat.Png ? "saved.png" : "saved.jpg");
+                App.Run(() =>
+                {
+                    Program.mainForm.GetSaveDialog().FileName = file;
+                    Program.mainForm.GetSaveDialog().FilterIndex = format == ImageFormat.Png ? 1 : 2;
+                    Program.mainForm.BeginInvoke(new Action(Program.mainForm.GetSaveButton().PerformClick));
+                });
+                App.XDoTool("search --sync --name \"^Save As$\" windowactivate --sync key Return");
+                App.WaitFor(() => App.Run(() => File.Exists(file)));
+                using (Image saved = Image.FromFile(file))
+                {
+                    Assert.Equal(format.Guid, saved.RawFormat.Guid);
+                    Assert.Equal(capture.Size, saved.Size);
+                }
+            }
+        }
+
+        [Fact]
+        public void ApplyStoresTheSettingsWithADigitKeyReloadsThemAndRegistersTheHotkey()
+        {
+            App.Apply(2, 3, '5', false, true);
+            Assert.Equal(new[] { "False", "True", "Control", "Shift", "5" }, XElement.Load("config.xml").Elements().Select(e => e.Value));
+            App.Run(() => { Program.config = XElement.Load("config.xml"); Program.LoadConfig(); });
+            Assert.Equal("Control Shift 5", App.Hotkey());
+            App.XDoTool("key ctrl+shift+5");
+            App.WaitForCaptureAndDo("key Escape");
+        }
+
+        [Fact]
+        public void LeavingSettingsWithoutApplyDropsTheChangeAndNoFirstModifierClearsTheSecond()
+        {
+            App.Apply(1, 2, 'B', false, false);
+            App.Run(() =>
+            {
+                MainForm f = Program.mainForm;
+                f.GetTabControl().SelectedIndex = 1;
+                f.hotkeyBoxOne.SelectedIndex = 0;
+                Assert.Equal(0, f.hotkeyBoxTwo.SelectedIndex);
+                Assert.False(f.hotkeyBoxTwo.Enabled);
+                f.hotkeyBoxThree.SelectedItem = 'Z';
+                f.GetTabControl().SelectedIndex = 0;
+            });
+            Assert.Equal("Alt Control B", App.Hotkey());
+        }
+
+        [Fact]
+        public void MinimizeHidesTheWindowAndTheTrayIconBringsItBack()
+        {
+            // как кнопка свёртывания в заголовке окна; повторяется, пока openbox не примет окно
+            App.WaitFor(() =>
+            {
+                App.XDoTool("search --name ^Screenshot$ windowminimize");
+                return !App.Run(() => Program.mainForm.Visible);
+            });
+            App.Run(() => typeof(NotifyIcon).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Program.mainForm.GetTrayIcon(), new object[] { EventArgs.Empty }));
+            App.WaitFor(() => App.Run(() => Program.mainForm.Visible && Program.mainForm.WindowState == FormWindowState.Normal));
         }
     }
 }
