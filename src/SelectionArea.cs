@@ -31,7 +31,6 @@ namespace WindowsFormsApplication1
         protected override void OnMouseDown(MouseEventArgs e)
         {
             start = e.Location;
-            selection = Rectangle.Empty;
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
