@@ -322,7 +322,7 @@ namespace WindowsFormsApplication1
 
                     EnableControlButtons(true);
                 }
-                catch (WebException e)
+                catch (Exception e)
                 {
                     SetStatus("Error");
                     MessageBox.Show(e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

@@ -190,6 +190,11 @@ namespace WindowsFormsApplication1
             {
                 WebRequest.DefaultWebProxy = proxy;
             }
+            Bitmap unsaved = new Bitmap(1, 1);
+            unsaved.Dispose();
+            Program.SendFile(unsaved);
+            App.XDoTool("search --sync --name ^Error$ windowfocus --sync key Return");
+            App.WaitFor(() => App.Run(() => Program.mainForm.GetUploadButton().Enabled));
         }
 
         [Fact]
