@@ -46,6 +46,7 @@ namespace WindowsFormsApplication1
         {
             OnMouseMove(e); // прямоугольник до точки отпускания
             Bitmap screen = (Bitmap)Program.backgroundArea.BackgroundImage;
+            selection.Intersect(new Rectangle(Point.Empty, screen.Size));
             Finish(selection.Width == 0 || selection.Height == 0 ? null : screen.Clone(selection, screen.PixelFormat));
         }
 

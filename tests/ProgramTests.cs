@@ -28,6 +28,7 @@ namespace WindowsFormsApplication1
             Directory.CreateDirectory(folder);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icon.ico"), Path.Combine(folder, "icon.ico"));
             Environment.CurrentDirectory = folder;
+            Process.Start("xrandr", "--setmonitor A 1024/0x768/0+0+0 none").WaitForExit();
             Thread main = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
             main.SetApartmentState(ApartmentState.STA);
             main.IsBackground = true;
@@ -68,9 +69,6 @@ namespace WindowsFormsApplication1
             WaitFor(() => Run(() => Program.mainForm.Visible && !Program.selectionArea.Visible));
         }
 
-        /// <summary>
-        /// Кнопка Capture и выделение прямоугольника мышью; возвращает снимок
-        /// </summary>
         public static Bitmap Capture(Rectangle r)
         {
             Run(() => Program.mainForm.GetCaptureButton().PerformClick());
@@ -127,6 +125,7 @@ namespace WindowsFormsApplication1
                 Assert.Equal(Color.Red.ToArgb(), capture.GetPixel(0, 0).ToArgb());
                 Assert.Equal(Color.Red.ToArgb(), capture.GetPixel(99, 49).ToArgb());
                 Assert.Equal(Program.BitmapTypeSize(capture), App.Run(() => Program.mainForm.GetTextField().Text));
+                Assert.Equal(new Size(24, 30), App.Capture(new Rectangle(1000, 10, 100, 30)).Size);
             }
             finally
             {
