@@ -351,6 +351,8 @@ namespace WindowsFormsApplication1
             screenshot.Dispose();
             
             Thread.Sleep(125);
+            if (backgroundArea.BackgroundImage != null)
+                backgroundArea.BackgroundImage.Dispose();
             backgroundArea.BackgroundImage = bmp;
             backgroundArea.Visible = true;
             selectionArea.Visible = true;
