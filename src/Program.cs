@@ -145,11 +145,11 @@ namespace WindowsFormsApplication1
                 return;
             }
             string value = config.Element(name).Value;
-            IEnumerator ReverseEnumerator = obj.Items.GetEnumerator();
+            IEnumerator enumerator = obj.Items.GetEnumerator();
             int i = 0;
-            while (ReverseEnumerator.MoveNext())
+            while (enumerator.MoveNext())
             {
-                if (value.Equals(ReverseEnumerator.Current.ToString()))
+                if (value.Equals(enumerator.Current.ToString()))
                 {
                     break;
                 }
@@ -158,7 +158,7 @@ namespace WindowsFormsApplication1
                     ++i;
                 }
             }
-            ReverseEnumerator.Reset();
+            enumerator.Reset();
             obj.SelectedIndex = i;
         }
 
@@ -343,11 +343,11 @@ namespace WindowsFormsApplication1
             int sh = Screen.PrimaryScreen.Bounds.Height;
             Bitmap bmp = new Bitmap(sw, sh);
             Graphics screenshot = Graphics.FromImage(bmp);
-            IntPtr hwndSrc = GetDC(GetDesktopWindow());
-            IntPtr hwndDest = screenshot.GetHdc();
-            BitBlt(hwndDest, 0, 0, sw, sh, hwndSrc, 0, 0, 0x00CC0020);
-            ReleaseDC(GetDesktopWindow(), hwndSrc);
-            screenshot.ReleaseHdc(hwndDest);
+            IntPtr hdcSrc = GetDC(GetDesktopWindow());
+            IntPtr hdcDest = screenshot.GetHdc();
+            BitBlt(hdcDest, 0, 0, sw, sh, hdcSrc, 0, 0, 0x00CC0020);
+            ReleaseDC(GetDesktopWindow(), hdcSrc);
+            screenshot.ReleaseHdc(hdcDest);
             screenshot.Dispose();
             
             Thread.Sleep(125);
