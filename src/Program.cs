@@ -258,7 +258,7 @@ namespace WindowsFormsApplication1
             MemoryStream ms = new MemoryStream();
             b.Save(ms, ImageFormat.Png);
             double size = ms.Length / 1024.0;
-            if (size >= 150.0)
+            if (size >= PNG_MAXIMUM_SIZE)
             {
                 ms.Dispose();
                 ms.Close();
