@@ -183,10 +183,10 @@ namespace WindowsFormsApplication1
 
             ModKeys mk = ModKeys.None;
 
-            if ((uint)mk1 != 0)
+            if (mk1 != ModKeys.None)
             {
                 mk = mk1;
-                if ((uint)mk2 != 0)
+                if (mk2 != ModKeys.None)
                 {
                     mk |= mk2;
                 }
