@@ -76,7 +76,7 @@ namespace WindowsFormsApplication1
             };
             mainForm.hotkeyBoxOne.SelectedIndexChanged += (Object sender, EventArgs ea) =>
             {
-                mainForm.hotkeyBoxTwo.Enabled = (mainForm.hotkeyBoxOne.SelectedIndex == 0) ? false : true;
+                mainForm.hotkeyBoxTwo.Enabled = mainForm.hotkeyBoxOne.SelectedIndex != 0;
             };
 
             // Создание формы выделения рабочей области
