@@ -223,7 +223,7 @@ namespace WindowsFormsApplication1
                 }
             }
 
-            Keys k = (Keys)mainForm.hotkeyBoxThree.SelectedItem.ToString().ToCharArray(0, 1)[0];
+            Keys k = (Keys)mainForm.hotkeyBoxThree.SelectedItem.ToString()[0];
 
             if (config.Element("uploadAfterCapture") != null)
             {
