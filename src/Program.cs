@@ -391,7 +391,7 @@ namespace WindowsFormsApplication1
         }
 
         /// <summary>
-        /// Функция записи данных в лбъект ссылки в окне программы
+        /// Функция записи данных в объект ссылки в окне программы
         /// </summary>
         /// <param name="data"> Ссылка которую требуется записать </param>
         public static void SetLink(String data)
@@ -413,7 +413,7 @@ namespace WindowsFormsApplication1
         }
 
         /// <summary>
-        /// Фукнция записи ссылки в системный буфер
+        /// Функция записи ссылки в системный буфер
         /// </summary>
         /// <param name="data"> Текст который требуется записать </param>
         public static void SetClipboardText(String data)
@@ -429,7 +429,7 @@ namespace WindowsFormsApplication1
         }
 
         /// <summary>
-        /// Функция блокировки / разблоктировки основых кнопок
+        /// Функция блокировки / разблокировки основных кнопок
         /// </summary>
         /// <param name="enable">если true, то кнопки разблокируются</param>
         public static void EnableControlButtons(bool enable)
